@@ -1,0 +1,4 @@
+namespace SharedKernel.Global
+{
+    public enum FillOptions { Save, Modify, New = Save, Update = Modify }
+}
