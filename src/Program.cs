@@ -15,6 +15,8 @@ builder.Services.AddSingleton(services => services.GetRequiredService<IConfigura
 builder.Services.AddScoped<IAcademicYearService, AcademicYearService>();
 builder.Services.AddScoped<ICourseCategoryService, CourseCategoryService>();
 builder.Services.AddScoped<ICommonAppService, CommonAppService>();
+builder.Services.AddScoped<ICourseService, CourseService>();
+builder.Services.AddScoped<ICourseMediaService, CourseMediaService>();
 
 var app = builder.Build();
 
