@@ -1,6 +1,7 @@
 using BLL.Training._IAppServices;
 using BLL.Training.AppServices.Common;
 using BLL.Training.AppServices.Training;
+using BLL.Training.AppServices.Training.CoursePlan;
 using DAL.Training;
 using DALTATO.Integration;
 using Microsoft.EntityFrameworkCore;
@@ -17,6 +18,9 @@ builder.Services.AddScoped<ICourseCategoryService, CourseCategoryService>();
 builder.Services.AddScoped<ICommonAppService, CommonAppService>();
 builder.Services.AddScoped<ICourseService, CourseService>();
 builder.Services.AddScoped<ICourseMediaService, CourseMediaService>();
+builder.Services.AddScoped<ICoursePlanService, CoursePlanService>();
+builder.Services.AddScoped<ICoursePlanMediaService, CoursePlanMediaService>();
+builder.Services.AddScoped<ICoursePlanEmployeeDegreeService, CoursePlanEmployeeDegreeService>();
 
 var app = builder.Build();
 
@@ -28,6 +32,3 @@ app.Run();
 
 // The controllers import this namespace; it holds nothing of its own.
 namespace API.Training.Filters { }
-
-// Filled by the course plan services.
-namespace BLL.Training.AppServices.Training.CoursePlan { }
