@@ -9,16 +9,9 @@ using SharedKernel.Global.SendEmailSetting;
 
 namespace BLL.Training.AppServices.Training.CoursePlan
 {
-    public class CoursePlanService : AppService<CoursePlanDto>, ICoursePlanService
+    public class CoursePlanService : CoursePlanMailService<CoursePlanDto>, ICoursePlanService
     {
-        private readonly EmailSetting _emailSetting;
-
-        public CoursePlanService(TrainingContext context, EmailSetting emailSetting) : base(context)
-        {
-            _emailSetting = emailSetting;
-        }
-
-        public SendMailData SendMailData { get; set; }
+        public CoursePlanService(TrainingContext context, EmailSetting emailSetting) : base(context, emailSetting) { }
 
         public List<ListDto> GetList(int? courseCode) =>
             Set.Where(p => courseCode == null || p.CourseCode == courseCode)
@@ -45,7 +38,7 @@ namespace BLL.Training.AppServices.Training.CoursePlan
             plan.Audit = value.Audit;
             Save(plan, plan.CoursePlanCode);
             var employeeCodes = Context.CoursePlanRegistrations.Where(r => r.CoursePlanCode == plan.CoursePlanCode).Select(r => r.EmployeeCode).ToList();
-            Mail(Context, _emailSetting, SendMailData, employeeCodes, plan.CoursePlanCode, $"its status is now {(CoursePlanStatus)plan.CoursePlanStatusCode}");
+            Mail(employeeCodes, plan.CoursePlanCode, $"its status is now {(CoursePlanStatus)plan.CoursePlanStatusCode}");
         }
 
         public int GetCoursePlanAllowedToRegisterEmployeesCount(int employeeCode) => OpenTo(Context, employeeCode).Count();
@@ -68,17 +61,5 @@ namespace BLL.Training.AppServices.Training.CoursePlan
                 EndDate = p.EndDate,
                 CoursePlanStatusCode = p.CoursePlanStatusCode
             });
-
-        /// <summary>
-        /// When sendMailData.IsSendMail, mails each of the employees that has an Email the news of a plan.
-        /// </summary>
-        internal static void Mail(TrainingContext context, EmailSetting emailSetting, SendMailData sendMailData, List<int> employeeCodes, int coursePlanCode, string news)
-        {
-            if (sendMailData?.IsSendMail != true)
-                return;
-            var number = context.CoursePlans.Where(p => p.CoursePlanCode == coursePlanCode).Select(p => p.CoursePlanNumber).FirstOrDefault();
-            foreach (var employee in context.Employees.Where(e => employeeCodes.Contains(e.EmployeeCode) && e.Email != null && e.Email != "").ToList())
-                emailSetting.Send(employee.Email, $"Course plan {number}: {news}", $"Dear {employee.EmployeeName}, course plan {number}: {news}.");
-        }
     }
 }
