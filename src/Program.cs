@@ -21,6 +21,7 @@ builder.Services.AddScoped<ICourseMediaService, CourseMediaService>();
 builder.Services.AddScoped<ICoursePlanService, CoursePlanService>();
 builder.Services.AddScoped<ICoursePlanMediaService, CoursePlanMediaService>();
 builder.Services.AddScoped<ICoursePlanEmployeeDegreeService, CoursePlanEmployeeDegreeService>();
+builder.Services.AddScoped<ICoursePlanRegistrationService, CoursePlanRegistrationService>();
 
 var app = builder.Build();
 
