@@ -15,7 +15,7 @@ namespace API.Training.Controllers
 {
     /// <summary>
     /// Course categories follow the same pattern as academic years, but every action except GetList
-    /// and search checks only DALTATOAuthorizationAction, not a specific permission action.
+    /// checks only DALTATOAuthorizationAction, not a specific permission action.
     /// </summary>
     public class CourseCategoryController : DALTATOControllerBaseController
     {
@@ -161,9 +161,9 @@ namespace API.Training.Controllers
         }
 
         /// <summary>
-        /// POST so the QuickSearchDto can be sent in the body. This action carries no authorization
-        /// attribute.
+        /// POST so the QuickSearchDto can be sent in the body.
         /// </summary>
+        [DALTATOAuthorizationAction]
         [HttpPost]
         [Route("GetCourseCategorysSearch")]
         public async Task<IActionResult> GetCourseCategorysSearch(QuickSearchDto search)

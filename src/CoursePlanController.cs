@@ -156,6 +156,7 @@ namespace API.Training.Controllers
             }
         }
 
+        [DALTATOAuthorizationAction]
         [HttpPost]
         [Route("ChangeCoursePlanStatus")]
         public async Task<IActionResult> ChangeCoursePlanStatus([FromBody] CoursePlanDto value)

@@ -49,6 +49,7 @@ namespace API.Training.Tests
         public async Task CourseCategoryActionsCheckSignInOnly()
         {
             Assert.Equal(HttpStatusCode.Unauthorized, (await _factory.Client(null).PostAsJsonAsync("/api/CourseCategory", new { courseCategoryName = "x" })).StatusCode);
+            Assert.Equal(HttpStatusCode.Unauthorized, (await _factory.Client(null).PostAsJsonAsync("/api/CourseCategory/GetCourseCategorysSearch", new { searchText = "x" })).StatusCode);
             var client = _factory.Client("list-only-token");
             var code = (await client.Post("/api/CourseCategory", new { courseCategoryName = "Languages", isActive = true })).GetProperty("courseCategoryCode").GetInt32();
             Assert.Contains(code, (await _factory.Client(null).Get("/api/CourseCategory/GetList")).Codes("code"));

@@ -1,3 +1,5 @@
+using System.Net;
+using System.Net.Http.Json;
 using Models.Training;
 
 namespace API.Training.Tests
@@ -54,6 +56,7 @@ namespace API.Training.Tests
             _factory.AddEmployee(101, "e101@example.com");
             _factory.Db(c => c.CoursePlanRegistrations.Add(new CoursePlanRegistrationDto { CoursePlanCode = plan, EmployeeCode = 101, RegistrationStatusCode = 1 }));
 
+            Assert.Equal(HttpStatusCode.Unauthorized, (await _factory.Client(null).PostAsJsonAsync("/api/CoursePlan/ChangeCoursePlanStatus", new { coursePlanCode = plan, coursePlanStatusCode = (int)CoursePlanStatus.Closed })).StatusCode);
             await _client.Post("/api/CoursePlan/ChangeCoursePlanStatus", new { coursePlanCode = plan, coursePlanStatusCode = (int)CoursePlanStatus.Cancelled });
 
             var stored = _factory.Db(c => c.CoursePlans.Single(p => p.CoursePlanCode == plan));
