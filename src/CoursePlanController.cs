@@ -147,8 +147,8 @@ namespace API.Training.Controllers
         {
             try
             {
-                int fileNumber = _appService.GetNextCoursePlanNumber();
-                return GetOk(fileNumber);
+                int coursePlanNumber = _appService.GetNextCoursePlanNumber();
+                return GetOk(coursePlanNumber);
             }
             catch (Exception e)
             {
