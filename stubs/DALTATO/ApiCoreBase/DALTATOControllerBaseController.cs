@@ -33,7 +33,7 @@ namespace DALTATO.ApiCoreBase
         protected Task<IActionResult> GetProblem(Exception ex)
         {
             HttpContext.RequestServices.GetRequiredService<ILogger<DALTATOControllerBaseController>>().LogError(ex, "{Message}", ex.Message);
-            return Task.FromResult<IActionResult>(Problem(ex.Message, statusCode: ex is ValidationException ? 400 : 500));
+            return Task.FromResult<IActionResult>(Problem(ex.Message, statusCode: ex is ValidationException ? StatusCodes.Status400BadRequest : StatusCodes.Status500InternalServerError));
         }
     }
 }
